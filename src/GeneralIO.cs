@@ -195,30 +195,29 @@ namespace DORTATEC.Integration
         {
             try
             {
+                //翻转：常闭时 0 和 1 互换
+                if (m_iStateDefault == 1 && (iState == 0 || iState == 1))
+                {
+                    iState = 1 - iState;
+                }
                 // A repeated report of the stored state does nothing: no icon change, no redraw,
                 // no log.
                 if (m_iStateMark == iState)
                 {
                     return;
                 }
-                //翻转
-                if (m_iStateDefault == 1)
-                {
-                    iState *= -1;
-                }
 
                 if (iState == 1)
                 {
-                    // Only the text before the first underscore is kept, so "Gate_Normal.gif"
-                    // becomes "Gate_Alarm.gif". An underscore earlier in the path would cut off
-                    // everything after it.
-                    imagePath = imagePath.Split('_')[0] + "_Alarm.gif";
-                    imageURL = imageURL.Split('_')[0] + "_Alarm.gif";
+                    // Only the part from the last underscore is replaced, so "Gate_Normal.gif"
+                    // becomes "Gate_Alarm.gif".
+                    imagePath = imagePath.Substring(0, imagePath.LastIndexOf('_') + 1) + "Alarm.gif";
+                    imageURL = imageURL.Substring(0, imageURL.LastIndexOf('_') + 1) + "Alarm.gif";
                 }
                 else if (iState == 0)
                 {
-                    imagePath = imagePath.Split('_')[0] + "_Normal.gif";
-                    imageURL = imageURL.Split('_')[0] + "_Normal.gif";
+                    imagePath = imagePath.Substring(0, imagePath.LastIndexOf('_') + 1) + "Normal.gif";
+                    imageURL = imageURL.Substring(0, imageURL.LastIndexOf('_') + 1) + "Normal.gif";
                 }
 
                 // Logging runs before m_iStateMark is updated. The first state after load is

@@ -149,20 +149,20 @@ namespace DORTATEC.Integration.Tests
         [Fact]
         public void ChangeStateSwapsTheIconAndLogsFromTheSecondState()
         {
-            string strDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Image", "Local");
+            string strDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Image", "My_Icons");
             Directory.CreateDirectory(strDir);
             File.WriteAllBytes(Path.Combine(strDir, "Gate_Normal.gif"), ImageBytes(1));
             File.WriteAllBytes(Path.Combine(strDir, "Gate_Alarm.gif"), ImageBytes(2));
             string strName = "门" + Guid.NewGuid().ToString("N");
-            DataRow row = NewRow(strName, "平移门", "Image/Local/Gate_Normal.gif");
+            DataRow row = NewRow(strName, "平移门", "Image/My_Icons/Gate_Normal.gif");
             row["tag6"] = "0";
             GeneralIO device = new GeneralIO(row);
             int updates = 0;
             device.DisplayUpdated += (s, e) => updates++;
 
             device.ChangeState(1);
-            Assert.Equal("Image/Local/Gate_Alarm.gif", device.imagePath);
-            Assert.EndsWith("/Station/Image/Local/Gate_Alarm.gif", device.imageURL);
+            Assert.Equal("Image/My_Icons/Gate_Alarm.gif", device.imagePath);
+            Assert.EndsWith("/Station/Image/My_Icons/Gate_Alarm.gif", device.imageURL);
             Assert.Equal(2, device.image.Width);
             Assert.Equal("开", device.state1);
             Assert.Equal(1, updates);
@@ -170,18 +170,24 @@ namespace DORTATEC.Integration.Tests
 
             device.ChangeState(0);
             device.ChangeState(0);
-            Assert.Equal("Image/Local/Gate_Normal.gif", device.imagePath);
+            Assert.Equal("Image/My_Icons/Gate_Normal.gif", device.imagePath);
             Assert.Equal(1, device.image.Width);
             Assert.Equal(2, updates);
             Assert.Contains("实时信息 110 关-【" + strName + " 】【192.168.1.64,2】", ReadLog("Data.log"));
             Assert.Single(ReadLog("Data.log").Split('\n'), line => line.Contains(strName));
 
             row["Type"] = "道闸";
+            row["tag6"] = "1";
             GeneralIO barrier = new GeneralIO(row);
-            barrier.ChangeState(0);
-            Assert.Equal("升", barrier.state1);
+            barrier.DisplayUpdated += (s, e) => updates++;
             barrier.ChangeState(1);
+            Assert.Equal("升", barrier.state1);
+            barrier.ChangeState(0);
+            barrier.ChangeState(0);
+            Assert.Equal("Image/My_Icons/Gate_Alarm.gif", barrier.imagePath);
             Assert.Equal("降", barrier.state1);
+            Assert.Equal(4, updates);
+            Assert.Contains("降-【" + strName, ReadLog("Data.log"));
         }
 
         [Fact]
