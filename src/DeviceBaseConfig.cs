@@ -83,6 +83,7 @@ namespace DORTATEC.Integration
             // 
             // labelDeviceN
             // 
+            this.labelDeviceN.AutoSize = true;
             this.labelDeviceN.Location = new System.Drawing.Point(13, 15);
             this.labelDeviceN.Name = "labelDeviceN";
             this.labelDeviceN.Size = new System.Drawing.Size(65, 12);
@@ -96,6 +97,7 @@ namespace DORTATEC.Integration
             // 
             // labelJiGou
             // 
+            this.labelJiGou.AutoSize = true;
             this.labelJiGou.Location = new System.Drawing.Point(13, 45);
             this.labelJiGou.Name = "labelJiGou";
             this.labelJiGou.Size = new System.Drawing.Size(65, 12);
@@ -109,6 +111,7 @@ namespace DORTATEC.Integration
             // 
             // labelzerenminjing
             // 
+            this.labelzerenminjing.AutoSize = true;
             this.labelzerenminjing.Location = new System.Drawing.Point(13, 75);
             this.labelzerenminjing.Name = "labelzerenminjing";
             this.labelzerenminjing.Size = new System.Drawing.Size(65, 12);
@@ -122,6 +125,7 @@ namespace DORTATEC.Integration
             // 
             // labelmap
             // 
+            this.labelmap.AutoSize = true;
             this.labelmap.Location = new System.Drawing.Point(13, 105);
             this.labelmap.Name = "labelmap";
             this.labelmap.Size = new System.Drawing.Size(65, 12);
@@ -135,6 +139,7 @@ namespace DORTATEC.Integration
             // 
             // labelZuoBiao
             // 
+            this.labelZuoBiao.AutoSize = true;
             this.labelZuoBiao.Location = new System.Drawing.Point(37, 135);
             this.labelZuoBiao.Name = "labelZuoBiao";
             this.labelZuoBiao.Size = new System.Drawing.Size(41, 12);
@@ -142,6 +147,7 @@ namespace DORTATEC.Integration
             // 
             // labelhengzuobiao
             // 
+            this.labelhengzuobiao.AutoSize = true;
             this.labelhengzuobiao.Location = new System.Drawing.Point(80, 135);
             this.labelhengzuobiao.Name = "labelhengzuobiao";
             this.labelhengzuobiao.Size = new System.Drawing.Size(29, 12);
@@ -155,6 +161,7 @@ namespace DORTATEC.Integration
             // 
             // labelzongzuobiao
             // 
+            this.labelzongzuobiao.AutoSize = true;
             this.labelzongzuobiao.Location = new System.Drawing.Point(181, 135);
             this.labelzongzuobiao.Name = "labelzongzuobiao";
             this.labelzongzuobiao.Size = new System.Drawing.Size(29, 12);
@@ -168,6 +175,7 @@ namespace DORTATEC.Integration
             // 
             // labelDaxiao
             // 
+            this.labelDaxiao.AutoSize = true;
             this.labelDaxiao.Location = new System.Drawing.Point(37, 165);
             this.labelDaxiao.Name = "labelDaxiao";
             this.labelDaxiao.Size = new System.Drawing.Size(41, 12);
@@ -175,6 +183,7 @@ namespace DORTATEC.Integration
             // 
             // labelkuan
             // 
+            this.labelkuan.AutoSize = true;
             this.labelkuan.Location = new System.Drawing.Point(80, 165);
             this.labelkuan.Name = "labelkuan";
             this.labelkuan.Size = new System.Drawing.Size(29, 12);
@@ -188,6 +197,7 @@ namespace DORTATEC.Integration
             // 
             // labelgao
             // 
+            this.labelgao.AutoSize = true;
             this.labelgao.Location = new System.Drawing.Point(181, 165);
             this.labelgao.Name = "labelgao";
             this.labelgao.Size = new System.Drawing.Size(29, 12);
@@ -201,6 +211,7 @@ namespace DORTATEC.Integration
             // 
             // label10
             // 
+            this.label10.AutoSize = true;
             this.label10.Location = new System.Drawing.Point(37, 195);
             this.label10.Name = "label10";
             this.label10.Size = new System.Drawing.Size(41, 12);
@@ -214,6 +225,7 @@ namespace DORTATEC.Integration
             // 
             // labelAddressCode
             // 
+            this.labelAddressCode.AutoSize = true;
             this.labelAddressCode.Location = new System.Drawing.Point(25, 225);
             this.labelAddressCode.Name = "labelAddressCode";
             this.labelAddressCode.Size = new System.Drawing.Size(53, 12);
@@ -227,6 +239,7 @@ namespace DORTATEC.Integration
             // 
             // labelinterfaceName
             // 
+            this.labelinterfaceName.AutoSize = true;
             this.labelinterfaceName.Location = new System.Drawing.Point(13, 255);
             this.labelinterfaceName.Name = "labelinterfaceName";
             this.labelinterfaceName.Size = new System.Drawing.Size(65, 12);
