@@ -20,7 +20,6 @@ namespace DORTATEC.Integration.Tests
     {
         private readonly HttpListener m_listener = new HttpListener();
         private readonly List<string> m_requests = new List<string>();
-        private static readonly string m_strLogDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
 
         public GeneralIOTests()
         {
@@ -74,12 +73,12 @@ namespace DORTATEC.Integration.Tests
             }
         }
 
-        private static DataRow NewRow(string name, string type, string imagePath)
+        private static DataRow NewRow(string name, string imagePath)
         {
             DataRow row = new GeneralIOConfig("", new GeneralIO()).CreateNewDeviceRow();
             row["DeviceName"] = name;
             row["AddressCode"] = "192.168.1.64,2";
-            row["Type"] = type;
+            row["Type"] = "平移门";
             row["ImagePath"] = imagePath;
             row["tag2"] = "user1";
             row["tag3"] = "pass1";
@@ -89,7 +88,7 @@ namespace DORTATEC.Integration.Tests
         }
 
         /// <summary>
-        /// Shows the control in a dialog as the host does, runs onShown once it is up, and returns the dialog's result.
+        /// Shows the control in a dialog as the host does, runs onShown once it is up, and returns the dialog's result; a dialog still open after 10 s is closed.
         /// </summary>
         private static DialogResult ShowDialog(GeneralIOConfig config, Action<Form> onShown)
         {
@@ -98,7 +97,12 @@ namespace DORTATEC.Integration.Tests
                 form.ClientSize = config.Size;
                 form.Controls.Add(config);
                 form.Shown += (s, e) => onShown(form);
-                return form.ShowDialog();
+                Timer guard = new Timer { Interval = 10000 };
+                guard.Tick += (s, e) => form.Close();
+                guard.Start();
+                DialogResult result = form.ShowDialog();
+                guard.Dispose();
+                return result;
             }
         }
 
@@ -109,23 +113,19 @@ namespace DORTATEC.Integration.Tests
 
         private static string ReadLog(string strFile)
         {
-            string strPath = Path.Combine(m_strLogDir, strFile);
+            string strPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", strFile);
             return File.Exists(strPath) ? File.ReadAllText(strPath) : "";
         }
 
         [Fact]
         public void DeviceReadsItsSettingsFromTheRow()
         {
-            GeneralIO device = new GeneralIO(NewRow("门1", "平移门", "Image/Device/Gate_Normal.gif"));
+            GeneralIO device = new GeneralIO(NewRow("门1", "Image/Device/Gate_Normal.gif"));
 
-            Assert.Equal("192.168.1.64", device.m_strIP);
-            Assert.Equal(2, device.m_iChannel);
-            Assert.Equal("user1", device.GetString("user"));
-            Assert.Equal("pass1", device.GetString("pass"));
-            Assert.Equal("8001", device.GetString("port"));
-            Assert.Equal("1", device.GetString("default"));
+            Assert.Equal(new[] { "192.168.1.64", "2", "user1", "pass1", "8001", "1" },
+                new[] { device.m_strIP, device.m_iChannel.ToString(), device.GetString("user"), device.GetString("pass"), device.GetString("port"), device.GetString("default") });
 
-            DataRow row = NewRow("门2", "平移门", "Image/Device/Gate_Normal.gif");
+            DataRow row = NewRow("门2", "Image/Device/Gate_Normal.gif");
             row["tag5"] = "abc";
             Assert.Equal("8000", new GeneralIO(row).GetString("port"));
         }
@@ -154,7 +154,7 @@ namespace DORTATEC.Integration.Tests
             File.WriteAllBytes(Path.Combine(strDir, "Gate_Normal.gif"), ImageBytes(1));
             File.WriteAllBytes(Path.Combine(strDir, "Gate_Alarm.gif"), ImageBytes(2));
             string strName = "门" + Guid.NewGuid().ToString("N");
-            DataRow row = NewRow(strName, "平移门", "Image/My_Icons/Gate_Normal.gif");
+            DataRow row = NewRow(strName, "Image/My_Icons/Gate_Normal.gif");
             row["tag6"] = "0";
             GeneralIO device = new GeneralIO(row);
             int updates = 0;
@@ -193,7 +193,7 @@ namespace DORTATEC.Integration.Tests
         [Fact]
         public void WithoutALocalFileTheIconsComeFromTheWebStation()
         {
-            DataRow row = NewRow("灯1", "平移门", "Image/Remote/Lamp_Normal.gif");
+            DataRow row = NewRow("灯1", "Image/Remote/Lamp_Normal.gif");
             row["Other"] = "thumb.gif";
             GeneralIO device = new GeneralIO(row);
 
@@ -249,7 +249,7 @@ namespace DORTATEC.Integration.Tests
         [Fact]
         public void SavingAnExistingDeviceUpdatesItAndItsRow()
         {
-            DataRow row = NewRow("门1", "平移门", "Image/Device/Gate_Normal.gif");
+            DataRow row = NewRow("门1", "Image/Device/Gate_Normal.gif");
             row["Map"] = "地图2";
             GeneralIO device = new GeneralIO(row);
             GeneralIOConfig config = new GeneralIOConfig("地图1", device);
