@@ -311,7 +311,7 @@ namespace DORTATEC.Integration
 
                 // The row takes the values read back from the device, not the text boxes. So with
                 // GeneralIO, a port that fails to parse leaves the previous port in both the
-                // device and tag5.
+                // device and tag5. Save refuses such a port before it gets here.
                 deviceBase.dataRow["tag2"] = deviceBase.GetString("user");
                 deviceBase.dataRow["tag3"] = deviceBase.GetString("pass");
                 deviceBase.dataRow["tag5"] = deviceBase.GetString("port");
@@ -331,6 +331,14 @@ namespace DORTATEC.Integration
             {
                 if (!CheckData())
                 {
+                    return;
+                }
+
+                //端口须为数字，否则提示并保持对话框打开
+                int iPort;
+                if (!int.TryParse(textBoxPort.Text.Trim(), out iPort))
+                {
+                    MessageBox.Show("主机端口必须为数字！");
                     return;
                 }
 

@@ -111,6 +111,27 @@ namespace DORTATEC.Integration.Tests
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(config.Controls["btnSave"], new object[] { EventArgs.Empty });
         }
 
+        /// <summary>
+        /// Closes the message box that the next Save shows over the dialog.
+        /// </summary>
+        private static void CloseMessageSoon(Form form)
+        {
+            Timer timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                foreach (Form open in Application.OpenForms)
+                {
+                    if (open != form)
+                    {
+                        open.Close();
+                        break;
+                    }
+                }
+            };
+            timer.Start();
+        }
+
         private static string ReadLog(string strFile)
         {
             string strPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", strFile);
@@ -213,20 +234,7 @@ namespace DORTATEC.Integration.Tests
 
             DialogResult result = ShowDialog(config, form =>
             {
-                Timer timer = new Timer { Interval = 300 };
-                timer.Tick += (s, e) =>
-                {
-                    timer.Stop();
-                    foreach (Form open in Application.OpenForms)
-                    {
-                        if (open != form)
-                        {
-                            open.Close();
-                            break;
-                        }
-                    }
-                };
-                timer.Start();
+                CloseMessageSoon(form);
                 ClickSave(config);
                 stayedOpen = form.Visible && config.rowDevice == null;
 
@@ -254,18 +262,25 @@ namespace DORTATEC.Integration.Tests
             GeneralIO device = new GeneralIO(row);
             GeneralIOConfig config = new GeneralIOConfig("地图1", device);
             string[] shown = null;
+            bool stayedOpen = false;
 
             DialogResult result = ShowDialog(config, form =>
             {
                 shown = new[] { "txtDeviceName", "txtMap", "textBoxUser", "textBoxPass", "textBoxPort" }.Select(n => config.Controls[n].Text)
                     .Concat(new[] { ((RadioButton)config.Controls["radioButtonB"]).Checked.ToString() }).ToArray();
                 config.Controls["txtDeviceName"].Text = "门2";
+                config.Controls["textBoxPort"].Text = "90x";
+                CloseMessageSoon(form);
+                ClickSave(config);
+                stayedOpen = form.Visible && config.rowDevice == null;
+
                 config.Controls["textBoxPort"].Text = "9000";
                 ((RadioButton)config.Controls["radioButtonK"]).Checked = true;
                 ClickSave(config);
             });
 
             Assert.Equal(new[] { "门1", "地图2", "user1", "pass1", "8001", "True" }, shown);
+            Assert.True(stayedOpen);
             Assert.Equal(DialogResult.OK, result);
             Assert.Same(row, config.rowDevice);
             Assert.Equal("门2", device.deviceName);
