@@ -59,8 +59,8 @@ namespace DORTATEC.Integration
                 InitThumbImage();
 
                 // tag2, tag3, tag5 and tag6 mirror what GeneralIOConfig writes.
-                m_strUser = dataRow["tag2"].ToString(); ;
-                m_strPass = dataRow["tag3"].ToString(); ;
+                m_strUser = dataRow["tag2"].ToString();
+                m_strPass = dataRow["tag3"].ToString();
 
                 // A missing or non-numeric tag5 keeps the default port 8000. A bad tag6 likewise
                 // keeps 0, normally open.
